@@ -25,6 +25,14 @@ namespace BodyguardMod.Apartments
         public Vector3 SofaPosition { get; set; }
         public float SofaHeading { get; set; }
 
+        /// <summary>
+        /// For entries written with an object initializer; what they leave out stays at its
+        /// default.
+        /// </summary>
+        public ApartmentInfo()
+        {
+        }
+
         public ApartmentInfo(string name, ApartmentType type,
             Vector3 entrancePosition, float entranceHeading,
             Vector3 interiorPosition, float interiorHeading, int interiorId, string interiorIpl,
@@ -79,20 +87,18 @@ namespace BodyguardMod.Apartments
         /// <summary>
         /// Looks up an apartment by its id, which is its 0-based index in
         /// LowEnd, MediumEnd and StiltHouse taken together in that order.
-        /// Returns null if out of range.
+        /// Returns NONE if out of range.
         /// </summary>
         public static ApartmentInfo GetById(int id)
         {
             // The combined list is rebuilt on each call. Ids depend on the order LowEnd,
             // MediumEnd, StiltHouse, so adding an entry to an earlier list shifts every later id.
-            // With one entry per list, ids are 0, 1 and 2.
             var all = new List<ApartmentInfo>();
             all.AddRange(LowEnd);
             all.AddRange(MediumEnd);
             all.AddRange(StiltHouse);
-            // A negative id or one at or past the total count returns null rather than throwing.
-            if (id < 0 || id >= all.Count) return null;
-            return all[id];
+            // A negative id or one at or past the total count returns NONE rather than throwing.
+            return id >= 0 && id < all.Count ? all[id] : NONE;
         }
 
         /// <summary>
@@ -106,10 +112,21 @@ namespace BodyguardMod.Apartments
             all.AddRange(LowEnd);
             all.AddRange(MediumEnd);
             all.AddRange(StiltHouse);
-            // IndexOf uses default equality, which for this class is reference identity. Only
-            // instances taken from the catalog lists are found; an equal copy returns -1.
-            return all.IndexOf(info);
+            // Matches by Name, not by reference, so names in the lists must be unique; the first
+            // entry with an equal name wins.
+            for (int i = 0; i < all.Count; i++)
+                if (all[i].Name == info.Name) return i;
+            return -1;
         }
+
+        /// <summary>The canonical "no apartment" sentinel.</summary>
+        public static readonly ApartmentInfo NONE = new ApartmentInfo
+        {
+            Name              = "None",
+            EntrancePosition  = Vector3.Zero,
+            InteriorPosition  = Vector3.Zero,
+            Type              = ApartmentType.None,
+        };
 
         /// <summary>
         /// These lists are public and mutable. Changing their contents changes GetById and GetId
@@ -123,6 +140,33 @@ namespace BodyguardMod.Apartments
                 new Vector3(-292.6024f, -806.8562f, 85.2106f), 90f,
                 new Vector3(-292.6024f, -806.8562f, 85.2106f), 180f,
                 new Vector3(-292.6024f, -806.8562f, 85.2106f), 270f),
+            new ApartmentInfo
+            {
+                Name              = "Rockford Hills Apartment Building",
+                EntrancePosition  = new Vector3(-141f,  -618f,   168f),
+                EntranceHeading   = 248f,
+                InteriorPosition  = new Vector3(-148f,  -601f,    22f),
+                InteriorHeading   = 68f,
+                Type              = ApartmentType.LowEnd,
+            },
+            new ApartmentInfo
+            {
+                Name              = "Alta Street Apartment",
+                EntrancePosition  = new Vector3(  -27f,  -584f,    88f),
+                EntranceHeading   = 160f,
+                InteriorPosition  = new Vector3( -31f,  -584f,    88f),
+                InteriorHeading   = 70f,
+                Type              = ApartmentType.LowEnd,
+            },
+            new ApartmentInfo
+            {
+                Name              = "Eclipse Towers Apt 3",
+                EntrancePosition  = new Vector3( -786f,   315f,   217f),
+                EntranceHeading   = 175f,
+                InteriorPosition  = new Vector3( -789f,   309f,   217f),
+                InteriorHeading   = 88f,
+                Type              = ApartmentType.LowEnd,
+            },
         };
 
         public static readonly List<ApartmentInfo> MediumEnd = new List<ApartmentInfo>
@@ -133,6 +177,33 @@ namespace BodyguardMod.Apartments
                 new Vector3(-1454.995f, -565.4589f, 79.3939f), 90f,
                 new Vector3(-1454.995f, -565.4589f, 79.3939f), 180f,
                 new Vector3(-1454.995f, -565.4589f, 79.3939f), 270f),
+            new ApartmentInfo
+            {
+                Name              = "Del Perro Beach Apartment",
+                EntrancePosition  = new Vector3(-1474f, -1101f,     7f),
+                EntranceHeading   = 120f,
+                InteriorPosition  = new Vector3(-1479f, -1091f,     7f),
+                InteriorHeading   = 340f,
+                Type              = ApartmentType.MediumEnd,
+            },
+            new ApartmentInfo
+            {
+                Name              = "Vespucci Beach Apt",
+                EntrancePosition  = new Vector3(-1150f,  -473f,    34f),
+                EntranceHeading   = 155f,
+                InteriorPosition  = new Vector3(-1150f,  -479f,    34f),
+                InteriorHeading   = 342f,
+                Type              = ApartmentType.MediumEnd,
+            },
+            new ApartmentInfo
+            {
+                Name              = "South Rockford Apartment",
+                EntrancePosition  = new Vector3( -245f,   511f,   130f),
+                EntranceHeading   = 70f,
+                InteriorPosition  = new Vector3( -248f,   504f,   130f),
+                InteriorHeading   = 250f,
+                Type              = ApartmentType.MediumEnd,
+            },
         };
 
         public static readonly List<ApartmentInfo> StiltHouse = new List<ApartmentInfo>
@@ -143,6 +214,15 @@ namespace BodyguardMod.Apartments
                 new Vector3(-1978f, -1014f, 8.3f), 180f,
                 new Vector3(-1974f, -1009f, 8.3f), 90f,
                 new Vector3(-1976f, -1011f, 8.3f), 0f),
+            new ApartmentInfo
+            {
+                Name              = "Stilt House",
+                EntrancePosition  = new Vector3(-3003f,   100f,      2.5f),
+                EntranceHeading   = 315f,
+                InteriorPosition  = new Vector3(-3002f,   100f,      3f),
+                InteriorHeading   = 90f,
+                Type              = ApartmentType.StiltHouse,
+            },
         };
     }
 }
