@@ -129,9 +129,14 @@ namespace GTA
 
         public override void Delete()
         {
+            LeaveVehicle();
+            base.Delete();
+        }
+
+        internal void LeaveVehicle()
+        {
             CurrentVehicle?.Seats.Remove(CurrentVehicle.SeatOf(this));
             CurrentVehicle = null;
-            base.Delete();
         }
     }
 
