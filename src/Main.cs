@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using GTA;
 using GTA.Math;
@@ -26,7 +27,7 @@ namespace BodyguardMod
         private const int SittingScanInterval = 2000;
         private const int AutoSaveInterval = 30000;
 
-        private Ped _lastTrackedKillSource = null;
+        private readonly HashSet<Ped> _countedKills = new HashSet<Ped>();
         private int _killCheckTimer = 0;
         private const int KillCheckInterval = 500;
 
@@ -130,13 +131,13 @@ namespace BodyguardMod
                     return;
 
                 _apartmentManager.Update(_controller.Bodyguard, player);
+                // The recall countdown runs wherever the bodyguard is, the apartment included.
+                UpdateRecallCountdown(player);
 
                 // While the bodyguard is in the apartment, following, combat, activity sync, kill
-                // counting and autosave are all skipped. The recall countdown is updated only
-                // outside this branch.
+                // counting and autosave are all skipped.
                 if (!_apartmentManager.BodyguardIsInApartment)
                 {
-                    UpdateRecallCountdown(player);
                     _controller.FollowPlayer(player);
                     _controller.UpdateCombat(player);
 
@@ -146,7 +147,7 @@ namespace BodyguardMod
                     if (_controller.AssassinationModeActive)
                         ProcessAssassinationMode(player);
 
-                    if (_settings.DragPed)
+                    if (_controller.DragPedActive)
                         ProcessDragPedHint(player);
 
                     SyncPlayerActivity(player);
@@ -219,18 +220,17 @@ namespace BodyguardMod
         private void CheckForKills()
         {
             Ped[] nearbyPeds = World.GetNearbyPeds(Game.Player.Character, 30f);
+            // Bodies that are gone are forgotten, so a handle that the game hands out again counts.
+            _countedKills.RemoveWhere(p => !p.Exists());
             foreach (Ped ped in nearbyPeds)
             {
                 if (!ped.IsDead) continue;
                 if (ped == Game.Player.Character || ped == _controller.Bodyguard) continue;
                 Ped killer = Function.Call<Ped>(Hash.GET_PED_SOURCE_OF_DEATH, ped);
-                // Only the first kill attributed to the bodyguard is counted: once the bodyguard
-                // is stored as the last source, later kills by the same ped fail this check. Dead
-                // peds stay in range across scans, so without some guard one body would be counted
-                // every 500 ms.
-                if (killer == _controller.Bodyguard && killer != _lastTrackedKillSource)
+                // Dead peds stay in range across scans, so each body that the bodyguard killed is
+                // remembered and counted once.
+                if (killer == _controller.Bodyguard && _countedKills.Add(ped))
                 {
-                    _lastTrackedKillSource = killer;
                     _controller.RegisterKill(true);
                 }
             }

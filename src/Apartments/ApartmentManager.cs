@@ -445,10 +445,14 @@ namespace BodyguardMod.Apartments
 
         void StreamInApartmentIpl()
         {
+            if (!string.IsNullOrEmpty(CurrentApartment?.InteriorIpl))
+                Function.Call(Hash.REQUEST_IPL, CurrentApartment.InteriorIpl);
         }
 
         void StreamOutApartmentIpl()
         {
+            if (!string.IsNullOrEmpty(CurrentApartment?.InteriorIpl))
+                Function.Call(Hash.REMOVE_IPL, CurrentApartment.InteriorIpl);
         }
 
         void TeleportPedToInterior(Ped ped, Vector3 pos, float heading)

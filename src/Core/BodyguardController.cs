@@ -44,6 +44,9 @@ namespace BodyguardMod.Core
         {
             Data = data;
             Settings = settings;
+            // Both modes start as the ini sets them, as the menu's checkboxes show them.
+            DragPedActive = settings.DragPed;
+            AssassinationModeActive = settings.Assassination;
             LoadSelectedWeapons();
         }
 
@@ -209,6 +212,10 @@ namespace BodyguardMod.Core
         {
             if (!Exists) return;
 
+            // The weapons are read again from the save data, where the Weapons menu writes its
+            // choice.
+            LoadSelectedWeapons();
+
             // All weapons are removed first so that calling this method again replaces the loadout
             // instead of adding to it.
             Bodyguard.Weapons.RemoveAll();
@@ -217,22 +224,22 @@ namespace BodyguardMod.Core
             Bodyguard.Weapons.Give(VehicleWeapon.Hash, 999, true, true);
             if (Data.VehicleWeaponAccuracy > 0)
                 SetWeaponAccuracy(VehicleWeapon.Hash, Data.VehicleWeaponAccuracy);
-            if (Settings.VehicleWeaponTint != 0)
-                SetWeaponTint(VehicleWeapon.Hash, Settings.VehicleWeaponTint);
+            if (Data.VehicleWeaponTint != 0)
+                SetWeaponTint(VehicleWeapon.Hash, Data.VehicleWeaponTint);
 
             // Rifle
             Bodyguard.Weapons.Give(RifleWeapon.Hash, 999, false, false);
             if (Data.RifleWeaponAccuracy > 0)
                 SetWeaponAccuracy(RifleWeapon.Hash, Data.RifleWeaponAccuracy);
-            if (Settings.RifleWeaponTint != 0)
-                SetWeaponTint(RifleWeapon.Hash, Settings.RifleWeaponTint);
+            if (Data.RifleWeaponTint != 0)
+                SetWeaponTint(RifleWeapon.Hash, Data.RifleWeaponTint);
 
             // Sniper
             Bodyguard.Weapons.Give(SniperWeapon.Hash, 999, false, false);
             if (Data.SniperWeaponAccuracy > 0)
                 SetWeaponAccuracy(SniperWeapon.Hash, Data.SniperWeaponAccuracy);
-            if (Settings.SniperWeaponTint != 0)
-                SetWeaponTint(SniperWeapon.Hash, Settings.SniperWeaponTint);
+            if (Data.SniperWeaponTint != 0)
+                SetWeaponTint(SniperWeapon.Hash, Data.SniperWeaponTint);
         }
 
         private void SetWeaponAccuracy(WeaponHash hash, int accuracy)
@@ -254,12 +261,12 @@ namespace BodyguardMod.Core
         {
             if (!Exists) return;
 
-            // A value of zero means the setting was never chosen, so 2 is used. The same rule
-            // applies to the combat range below.
-            int combatAbility = Data.CombatAbility > 0 ? Data.CombatAbility : 2;
+            // The Combat menu's index is applied as it stands: 0 Poor, 1 Average, 2 Professional,
+            // and for the range 0 Near, 1 Medium, 2 Far.
+            int combatAbility = Data.CombatAbility;
             Function.Call(Hash.SET_PED_COMBAT_ABILITY, Bodyguard, combatAbility);
 
-            int combatRange = Data.CombatRange > 0 ? Data.CombatRange : 2;
+            int combatRange = Data.CombatRange;
             Function.Call(Hash.SET_PED_COMBAT_RANGE, Bodyguard, combatRange);
             Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, Bodyguard, 2); // advance
 

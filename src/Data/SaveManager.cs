@@ -23,8 +23,8 @@ namespace BodyguardMod.Data
         public int SniperWeaponAccuracy { get; set; } = 0;
         public int ShootRate { get; set; } = 0;
         public float FightProficiency { get; set; } = 0f;
-        public int CombatRange { get; set; } = 0;
-        public int CombatAbility { get; set; } = 0;
+        public int CombatRange { get; set; } = 2;
+        public int CombatAbility { get; set; } = 2;
         public float DriverAbility { get; set; } = 0f;
         public float DriverRaceModifier { get; set; } = 0f;
         public int KnockOffVehicleType { get; set; } = 0;

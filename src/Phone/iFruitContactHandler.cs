@@ -51,12 +51,7 @@ namespace BodyguardMod.Phone
 
             // The old contact is removed and unhooked first, so a rename does not leave a
             // duplicate entry or a double answer handler.
-            if (_contact != null)
-            {
-                _iFruit.Contacts.Remove(_contact);
-                _contact.Answered -= OnContactAnswered;
-                _contact = null;
-            }
+            RemoveContact();
 
             string name = string.IsNullOrEmpty(_saveRoot.Data.BodyguardName)
                 ? "Bodyguard"
@@ -116,8 +111,22 @@ namespace BodyguardMod.Phone
             _iFruit?.Update();
         }
 
+        /// <summary>
+        /// Takes the bodyguard contact off the phone when the script ends.
+        /// </summary>
         public void Dispose()
         {
+            RemoveContact();
+        }
+
+        private void RemoveContact()
+        {
+            if (_contact != null)
+            {
+                _iFruit.Contacts.Remove(_contact);
+                _contact.Answered -= OnContactAnswered;
+                _contact = null;
+            }
         }
     }
 }

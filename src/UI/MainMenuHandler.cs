@@ -68,7 +68,7 @@ namespace BodyguardMod.UI
             _onRecruitRequested = onRecruitRequested;
             _onRecallRequested = onRecallRequested;
             // Menus are built once here, so anything a menu shows from save data reflects the
-            // values at construction.
+            // values at construction; only Stats is built again each time it is opened.
             Build();
         }
 
@@ -183,6 +183,9 @@ namespace BodyguardMod.UI
             NativeItem statsMenuLink = new NativeItem("Stats", "View bodyguard stats ~r~>>");
             statsMenuLink.Activated += (s, e) =>
             {
+                // The stats are built again on each opening, so they show the values as they stand.
+                _statsMenu.Clear();
+                BuildStatsMenu();
                 _mainMenu.Visible = false;
                 _statsMenu.Visible = true;
             };
@@ -553,8 +556,6 @@ namespace BodyguardMod.UI
 
         private void BuildStatsMenu()
         {
-            // The stats are formatted once, at build time, so later kills or health changes do not
-            // appear in these items.
             BodyguardSaveData d = _saveRoot.Data;
 
             _statsMenu.Add(new NativeItem("Rank", string.Format("Rank: {0}", d.BodyguardRank)));
