@@ -1,8 +1,11 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using BodyguardMod.Data;
+using GTA.Math;
 using Newtonsoft.Json;
 using ScriptHost;
 using Xunit;
@@ -64,6 +67,14 @@ namespace BodyguardMod.Tests
         /// <summary>The `state` line of an entity, or null when there is none.</summary>
         public string State(int handle) =>
             Run("state").Split('\n').FirstOrDefault(l => l.StartsWith("[state] ") && l.Split(' ')[2] == handle.ToString())?.Trim();
+
+        /// <summary>Where an entity stands, from its `state` line.</summary>
+        public Vector3 Position(int handle)
+        {
+            Match at = Regex.Match(State(handle), @"at \((\S+), (\S+), (\S+)\)");
+            float Coordinate(int i) => float.Parse(at.Groups[i].Value, CultureInfo.InvariantCulture);
+            return new Vector3(Coordinate(1), Coordinate(2), Coordinate(3));
+        }
 
         /// <summary>Quits the game and starts it again in the same game folder.</summary>
         public string Restart()

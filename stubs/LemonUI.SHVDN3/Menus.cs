@@ -55,7 +55,18 @@ namespace LemonUI.Menus
 
         public string Title { get; }
         public string Subtitle { get; }
-        public bool Visible { get; set; }
+        private bool _visible;
+
+        /// <summary>A menu opens with its first item selected.</summary>
+        public bool Visible
+        {
+            get => _visible;
+            set
+            {
+                if (value && !_visible) SelectedIndex = 0;
+                _visible = value;
+            }
+        }
         internal readonly List<NativeItem> Items = new List<NativeItem>();
         internal int SelectedIndex;
 
