@@ -45,7 +45,7 @@ namespace GTA
     {
         internal RelationshipGroup(int hash) { Hash = hash; }
 
-        public int Hash { get; }
+        internal int Hash { get; }
     }
 
     public abstract class Entity
@@ -56,7 +56,7 @@ namespace GTA
             Position = position;
         }
 
-        public int Handle { get; }
+        internal int Handle { get; }
         public Vector3 Position { get; set; }
         public float Heading { get; set; }
         public bool IsPersistent { get; set; }
@@ -176,8 +176,8 @@ namespace GTA
             Position = position;
         }
 
-        public int Handle { get; }
-        public Vector3 Position { get; }
+        internal int Handle { get; }
+        internal Vector3 Position { get; }
         public BlipSprite Sprite { get; set; }
         public BlipColor Color { get; set; }
         public string Name { get; set; }
