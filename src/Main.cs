@@ -10,6 +10,7 @@ using BodyguardMod.Core;
 using BodyguardMod.Data;
 using BodyguardMod.Phone;
 using BodyguardMod.Apartments;
+using BodyguardMod.Outfits;
 using BodyguardMod.UI;
 
 namespace BodyguardMod
@@ -39,6 +40,8 @@ namespace BodyguardMod
         private bool _syncSwimmingActive = false;
         private int _sittingScanTimer = 0;
         private int _autoSaveTimer = 0;
+        private int[] _syncOutfitDrawables = null;
+        private int[] _syncOutfitTextures = null;
 
         private bool _waitingForName = false;
         private string _pendingName = "";
@@ -256,7 +259,8 @@ namespace BodyguardMod
                 _controller.Bodyguard.Position = player.Position.Around(1.5f);
                 Function.Call(Hash.TASK_PLAY_ANIM, _controller.Bodyguard, dict, "base", 8.0f, -8.0f, -1, 1, 0.0f, false, false, false);
                 // Components 11 and 4 are set to fixed drawables for the shower and swim states.
-                // The exit branches here do not restore them.
+                // The outfit worn before is kept and put back by the exit branches.
+                BodyguardOutfitHandler.ReadOutfit(_controller.Bodyguard, out _syncOutfitDrawables, out _syncOutfitTextures);
                 Function.Call(Hash.SET_PED_COMPONENT_VARIATION, _controller.Bodyguard, 11, 15, 0, 0);
                 Function.Call(Hash.SET_PED_COMPONENT_VARIATION, _controller.Bodyguard, 4, 21, 0, 0);
             }
@@ -264,6 +268,7 @@ namespace BodyguardMod
             {
                 _syncAnimActive = false;
                 _controller.Bodyguard.Task.ClearAll();
+                BodyguardOutfitHandler.ApplyOutfit(_controller.Bodyguard, _syncOutfitDrawables, _syncOutfitTextures);
                 _controller.SyncToSaveData();
             }
         }
@@ -332,6 +337,7 @@ namespace BodyguardMod
             if (isPlayerInWater && !_syncSwimmingActive)
             {
                 _syncSwimmingActive = true;
+                BodyguardOutfitHandler.ReadOutfit(_controller.Bodyguard, out _syncOutfitDrawables, out _syncOutfitTextures);
                 Function.Call(Hash.SET_PED_COMPONENT_VARIATION, _controller.Bodyguard, 11, 15, 0, 0);
                 Function.Call(Hash.SET_PED_COMPONENT_VARIATION, _controller.Bodyguard, 4, 21, 0, 0);
                 _controller.Bodyguard.Task.ClearAll();
@@ -344,6 +350,7 @@ namespace BodyguardMod
             {
                 _syncSwimmingActive = false;
                 _controller.Bodyguard.Task.ClearAll();
+                BodyguardOutfitHandler.ApplyOutfit(_controller.Bodyguard, _syncOutfitDrawables, _syncOutfitTextures);
                 _controller.SyncToSaveData();
             }
         }
