@@ -114,9 +114,7 @@ namespace BodyguardMod.Apartments
             all.AddRange(StiltHouse);
             // Matches by Name, not by reference, so names in the lists must be unique; the first
             // entry with an equal name wins.
-            for (int i = 0; i < all.Count; i++)
-                if (all[i].Name == info.Name) return i;
-            return -1;
+            return all.FindIndex(a => a.Name == info.Name);
         }
 
         /// <summary>The canonical "no apartment" sentinel.</summary>
