@@ -85,6 +85,15 @@ namespace BodyguardMod.Tests
                     Assert.DoesNotContain("[state] blip", game.Run("state"));
                     Assert.Contains("REMOVE_IPL(\"hotel_room_ipl\")", game.Run("natives"));
                 }
+                using (var game = new Session(Session.WithBodyguard))
+                {
+                    Send(game);
+                    game.Run("player -292.6 -806.8 75", "tick");
+                    game.Press("Context", "FrontendDown", "FrontendAccept");
+                    game.Run("tick 320");
+                    Assert.Contains("at (-292.60, -806.80, 75.00) heading 180", game.State(1));
+                    Assert.Equal(2.5f, Vector3.Distance(game.Position(Session.Bodyguard), game.Position(1)), 2);
+                }
             }
             finally
             {

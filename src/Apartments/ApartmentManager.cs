@@ -417,6 +417,13 @@ namespace BodyguardMod.Apartments
             Script.Wait(600);
 
             bodyguard.Task.ClearAll();
+            // A player inside the apartment is taken out to its entrance, as on leaving, since
+            // the exit prompt ends with the recall.
+            if (PlayerIsInsideApartment)
+            {
+                player.Position = CurrentApartment.EntrancePosition;
+                player.Heading  = CurrentApartment.EntranceHeading + 180f;
+            }
             // The bodyguard lands at a random point 2.5 m around the player and faces the same
             // way.
             bodyguard.Position = player.Position.Around(2.5f);
