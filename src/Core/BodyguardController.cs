@@ -337,14 +337,15 @@ namespace BodyguardMod.Core
 
             if (target != null)
             {
-                // The rifle is drawn only when combat starts, not on every tick. The combat task
-                // below, however, is issued again on every tick while a target exists.
+                // The rifle is drawn only when combat starts, not on every tick, and the combat
+                // task is issued only while he is not already fighting this target.
                 if (!_inCombatMode)
                 {
                     _inCombatMode = true;
                     Function.Call(Hash.SET_CURRENT_PED_WEAPON, Bodyguard, (uint)RifleWeapon.Hash, true);
                 }
-                Function.Call(Hash.TASK_COMBAT_PED, Bodyguard, target, 0, 16);
+                if (!IsInCombatAgainst(target))
+                    Function.Call(Hash.TASK_COMBAT_PED, Bodyguard, target, 0, 16);
             }
             else
             {
@@ -364,7 +365,7 @@ namespace BodyguardMod.Core
             get
             {
                 if (!Exists) return false;
-                return Function.Call<bool>(Hash.IS_PED_IN_COMBAT, Bodyguard, Game.Player.Character);
+                return Function.Call<bool>(Hash.IS_PED_IN_COMBAT, Bodyguard, 0); // 0: against anyone
             }
         }
 

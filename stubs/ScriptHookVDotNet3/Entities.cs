@@ -213,7 +213,11 @@ namespace GTA
 
         internal TaskInvoker(Ped ped) { _ped = ped; }
 
-        public void ClearAll() => _ped.LastTask = null;
+        public void ClearAll()
+        {
+            _ped.LastTask = null;
+            _ped.CombatTarget = null;
+        }
 
         public void TurnTo(Entity target, int duration = -1) =>
             Function.Call(Hash.TASK_TURN_PED_TO_FACE_ENTITY, _ped, target, duration);

@@ -57,6 +57,8 @@ namespace GTA.Native
             if (hash.ToString().StartsWith("TASK_"))
             {
                 ped.LastTask = call;
+                // A combat task has the ped fight its target; any other task ends the fight.
+                ped.CombatTarget = hash == Hash.TASK_COMBAT_PED ? args[1] as Ped : null;
                 return null;
             }
             switch (hash)
