@@ -79,6 +79,12 @@ namespace BodyguardMod.Tests
                 game.Run("quit");
                 Assert.False(game.Data.DoesBodyguardExist);
             }
+            using (var game = new Session(Session.WithBodyguard))
+            {
+                game.Run("kill 2");
+                game.Menu(1);
+                Assert.Null(game.State(Session.Bodyguard));
+            }
         }
     }
 }

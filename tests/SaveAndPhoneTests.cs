@@ -36,6 +36,8 @@ namespace BodyguardMod.Tests
                 Assert.Contains("model 411185872", game.State(Session.Bodyguard));
                 Assert.Contains("[notification] ~g~Bodyguard: On my way, boss.", game.Run("player 40 0 0", "call Bodyguard", "tick"));
                 Assert.Contains("at (4", game.State(Session.Bodyguard));
+                game.Run("kill 2", "call Bodyguard", "tick");
+                Assert.DoesNotContain("persistent", game.State(Session.Bodyguard));
                 game.Run("quit");
                 Assert.DoesNotContain("[state] contact", game.Run("state"));
                 Assert.Contains("[phone] Bodyguard: no answer", game.Run("call Bodyguard", "tick"));

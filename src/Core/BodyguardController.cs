@@ -67,9 +67,10 @@ namespace BodyguardMod.Core
         /// </summary>
         public void Spawn(Ped player)
         {
-            // Only a living bodyguard blocks spawning; once the current one is dead, a new one is
-            // created.
+            // Only a living bodyguard blocks spawning; once the current one is dead, his body is
+            // released to the game and a new one is created.
             if (Exists) return;
+            Bodyguard?.MarkAsNoLongerNeeded();
 
             // A model hash of zero means no model has been saved yet, so the default freemode male
             // model is used.
@@ -123,9 +124,9 @@ namespace BodyguardMod.Core
         /// </summary>
         public void RecruitPed(Ped target, Ped player)
         {
-            // An existing living bodyguard is deleted before the recruited ped takes its place, so
-            // there is only ever one.
-            if (Exists)
+            // An existing bodyguard, living or dead, is deleted before the recruited ped takes its
+            // place, so there is only ever one.
+            if (Bodyguard != null)
                 Dismiss();
 
             Bodyguard = target;
@@ -619,10 +620,10 @@ namespace BodyguardMod.Core
         /// </summary>
         public void Dismiss()
         {
-            // Props are deleted only while a living bodyguard exists. The reference is always
-            // cleared and the saved flag is always set to false, even when no bodyguard was
-            // present.
-            if (Exists)
+            // The bodyguard and his props are deleted whether he is alive or dead. The reference
+            // is always cleared and the saved flag is always set to false, even when no bodyguard
+            // was present.
+            if (Bodyguard != null && Bodyguard.Exists())
             {
                 _rifleProp?.Delete();
                 _sniperProp?.Delete();
