@@ -26,6 +26,16 @@ namespace BodyguardMod
 
         private const int RecallDelayMs = 5000;
         private const int SittingScanInterval = 2000;
+        // The props that the bodyguard may sit on: chairs and benches.
+        private static readonly HashSet<int> SeatModels = new HashSet<int>(Array.ConvertAll(new[]
+        {
+            "prop_chair_01a", "prop_chair_01b", "prop_chair_02", "prop_chair_03", "prop_chair_04a", "prop_chair_05",
+            "prop_chair_06", "prop_chair_07", "prop_chair_08", "prop_chair_09", "prop_chair_10",
+            "prop_off_chair_01", "prop_off_chair_03", "prop_off_chair_04", "prop_off_chair_05",
+            "prop_table_03_chr", "prop_bench_01a", "prop_bench_01b", "prop_bench_01c", "prop_bench_02",
+            "prop_bench_03", "prop_bench_04", "prop_bench_05", "prop_bench_06", "prop_bench_07",
+            "prop_bench_08", "prop_bench_09", "prop_bench_10", "prop_bench_11", "prop_wait_bench_01",
+        }, Game.GenerateHash));
         private const int AutoSaveInterval = 30000;
 
         private readonly HashSet<Ped> _countedKills = new HashSet<Ped>();
@@ -298,7 +308,7 @@ namespace BodyguardMod
                 Prop[] props = World.GetNearbyProps(_controller.Bodyguard.Position, 8f);
                 foreach (Prop p in props)
                 {
-                    if (p == null || !p.Exists()) continue;
+                    if (p == null || !p.Exists() || !SeatModels.Contains(p.Model.Hash)) continue;
                     float distFromPlayer = Vector3.Distance(p.Position, player.Position);
                     // Props within 1.5 m of the player are skipped so the bodyguard is not placed
                     // on the seat the player occupies.

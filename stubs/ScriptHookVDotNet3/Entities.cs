@@ -165,7 +165,12 @@ namespace GTA
 
     public sealed class Prop : Entity
     {
-        internal Prop(int handle, Vector3 position) : base(handle, position) { }
+        internal Prop(int handle, Vector3 position, Model model) : base(handle, position)
+        {
+            Model = model;
+        }
+
+        public Model Model { get; }
     }
 
     public sealed class Blip

@@ -23,6 +23,22 @@ namespace GTA
 
         public static bool IsControlJustPressed(Control control) => JustPressed.Contains(control);
 
+        /// <summary>A model's hash from its name: Jenkins' one-at-a-time hash of the lower-case name.</summary>
+        public static int GenerateHash(string input)
+        {
+            uint hash = 0;
+            foreach (char c in input.ToLowerInvariant())
+            {
+                hash += c;
+                hash += hash << 10;
+                hash ^= hash >> 6;
+            }
+            hash += hash << 3;
+            hash ^= hash >> 11;
+            hash += hash << 15;
+            return unchecked((int)hash);
+        }
+
         internal static readonly HashSet<Control> JustPressed = new HashSet<Control>();
         internal static int TimeMs;
         internal static string Fade;

@@ -38,8 +38,8 @@ namespace GTA
         internal static Vehicle CreateVehicle(Vector3 position, int passengerSeats) =>
             Add(new Vehicle(_nextHandle++, position, passengerSeats));
 
-        internal static Prop CreateProp(Vector3 position, float heading) =>
-            Add(new Prop(_nextHandle++, position) { Heading = heading });
+        internal static Prop CreateProp(Vector3 position, float heading, Model model) =>
+            Add(new Prop(_nextHandle++, position, model) { Heading = heading });
 
         internal static Entity Find(int handle) => Entities.FirstOrDefault(e => e.Handle == handle);
 

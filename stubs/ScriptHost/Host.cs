@@ -93,7 +93,10 @@ namespace ScriptHost
                     break;
                 case "ped": World.CreatePed(new Model(words.Length > 4 ? ModelHash(words[4]) : (int)PedHash.FreemodeMale01), Position(words)); break;
                 case "vehicle": World.CreateVehicle(Position(words), words.Length > 4 ? int.Parse(words[4]) : 3); break;
-                case "prop": World.CreateProp(Position(words), words.Length > 4 ? Number(words[4]) : 0f); break;
+                case "prop":
+                    World.CreateProp(Position(words), words.Length > 4 ? Number(words[4]) : 0f,
+                        new Model(Game.GenerateHash(words.Length > 5 ? words[5] : "prop_chair_01a")));
+                    break;
                 case "enter":
                     var vehicle = Find<Vehicle>(words[1]);
                     Ped passenger = words.Length > 3 ? Find<Ped>(words[3]) : player;
