@@ -431,8 +431,8 @@ namespace BodyguardMod
                 Ped[] nearby = World.GetNearbyPeds(Game.Player.Character, 3f);
                 foreach (Ped ped in nearby)
                 {
-                    // Unlike the hint scan, this loop does not skip the player or the bodyguard,
-                    // so either can be passed to DragPed if they are down within 3 m.
+                    // As in the hint scan, the player and the bodyguard are not bodies to drag.
+                    if (ped == Game.Player.Character || ped == _controller.Bodyguard) continue;
                     if (ped.IsDead || ped.IsRagdoll)
                     {
                         _controller.DragPed(ped);

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using GTA.UI;
 using Newtonsoft.Json;
 
 namespace BodyguardMod.Data
@@ -102,11 +104,13 @@ namespace BodyguardMod.Data
                 if (!Directory.Exists(FolderPath)) Directory.CreateDirectory(FolderPath);
 
                 string json = JsonConvert.SerializeObject(root, Formatting.Indented);
-                // Errors are swallowed, so a failed write leaves the previous file and gives the
-                // caller no signal.
+                // A failed write leaves the previous file, and the player is told.
                 File.WriteAllText(FilePath, json);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Notification.Show("~r~Bodyguard save failed: " + ex.Message);
+            }
         }
     }
 }
