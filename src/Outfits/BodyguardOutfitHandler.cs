@@ -16,7 +16,7 @@ namespace BodyguardMod.Outfits
         public const int ComponentCount = 12;
 
         // GTA V ped component indices
-        private enum Bone
+        private enum Component
         {
             Face = 0,
             Mask = 1,
@@ -46,11 +46,11 @@ namespace BodyguardMod.Outfits
                 int drawable = (drawables != null && i < drawables.Length) ? drawables[i] : 0;
                 int texture = (textures != null && i < textures.Length) ? textures[i] : 0;
 
-                SetComponent(bodyguard, (Bone)i, drawable, texture);
+                SetComponent(bodyguard, (Component)i, drawable, texture);
             }
         }
 
-        private static void SetComponent(Ped ped, Bone component, int drawableId, int textureId)
+        private static void SetComponent(Ped ped, Component component, int drawableId, int textureId)
         {
             // The last argument is the palette, which is always 0 here.
             Function.Call(Hash.SET_PED_COMPONENT_VARIATION,
@@ -75,17 +75,17 @@ namespace BodyguardMod.Outfits
 
             for (int i = 0; i < ComponentCount; i++)
             {
-                drawables[i] = ped_GetDrawableVariation(bodyguard, i);
-                textures[i] = ped_GetTextureVariation(bodyguard, i);
+                drawables[i] = GetDrawableVariation(bodyguard, i);
+                textures[i] = GetTextureVariation(bodyguard, i);
             }
         }
 
-        private static int ped_GetDrawableVariation(Ped ped, int component)
+        private static int GetDrawableVariation(Ped ped, int component)
         {
             return Function.Call<int>(Hash.GET_PED_DRAWABLE_VARIATION, ped, component);
         }
 
-        private static int ped_GetTextureVariation(Ped ped, int component)
+        private static int GetTextureVariation(Ped ped, int component)
         {
             return Function.Call<int>(Hash.GET_PED_TEXTURE_VARIATION, ped, component);
         }

@@ -368,8 +368,8 @@ namespace BodyguardMod.UI
 
         private void BuildOutfitMenu()
         {
-            // Bone names for labels
-            string[] boneNames = new string[]
+            // Component names for labels
+            string[] componentNames = new string[]
             {
                 "Face", "Mask", "Hair", "Torso", "Legs", "Bags",
                 "Shoes", "Accessories", "Undershirt", "Body Armor", "Decals", "Tops"
@@ -382,7 +382,7 @@ namespace BodyguardMod.UI
                 int index = i;
 
                 NativeListItem<int> drawableItem = new NativeListItem<int>(
-                    boneNames[i] + " Drawable",
+                    componentNames[i] + " Drawable",
                     GetRange(0, 50));
                 // The list holds drawables 0 to 49, so a saved value above 49 shows as 49. Because
                 // the list starts at 0, the selected item equals its index.
@@ -401,7 +401,7 @@ namespace BodyguardMod.UI
                 };
 
                 NativeListItem<int> textureItem = new NativeListItem<int>(
-                    boneNames[i] + " Texture",
+                    componentNames[i] + " Texture",
                     GetRange(0, 10));
                 // The texture list only covers 0 to 9, so the same clamping applies with an upper
                 // limit of 9.
