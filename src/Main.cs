@@ -154,8 +154,8 @@ namespace BodyguardMod
                     _controller.FollowPlayer(player);
                     _controller.UpdateCombat(player);
 
-                    if (_settings.DriveAssist && _controller.Driver != null)
-                        _controller.ProcessDriveAssist(_controller.Driver);
+                    if (_settings.DriveAssist && _controller.CurrentVehicle != null)
+                        _controller.ProcessDriveAssist(_controller.CurrentVehicle);
 
                     if (_controller.AssassinationModeActive)
                         ProcessAssassinationMode(player);

@@ -376,13 +376,13 @@ namespace BodyguardMod.Core
             return Function.Call<bool>(Hash.IS_PED_IN_COMBAT, Bodyguard, target);
         }
 
-        public Vehicle Driver => Exists && Bodyguard.IsInVehicle() ? Bodyguard.CurrentVehicle : null;
+        public Vehicle CurrentVehicle => Exists && Bodyguard.IsInVehicle() ? Bodyguard.CurrentVehicle : null;
 
         /// <summary>
-        /// Driver returns the vehicle the bodyguard is in. IsDriveable is true only when the
+        /// CurrentVehicle returns the vehicle the bodyguard is in. IsDriving is true only when the
         /// bodyguard is in that vehicle's driver seat.
         /// </summary>
-        public bool IsDriveable => Driver != null && Driver.Driver == Bodyguard;
+        public bool IsDriving => CurrentVehicle != null && CurrentVehicle.Driver == Bodyguard;
 
         public void DriveTo(Vehicle vehicle, Vector3 destination, float speed = 20f)
         {
@@ -471,7 +471,7 @@ namespace BodyguardMod.Core
                 int maxPassengers = Function.Call<int>(Hash.GET_VEHICLE_MAX_NUMBER_OF_PASSENGERS, playerVehicle);
                 // The value -2 marks "no free seat". Passenger seats are numbered from 0, and -1
                 // is the driver's seat, which the fallback branch below uses.
-                int playerSeat = -2;
+                int freeSeat = -2;
 
                 // Only passenger indices 0 up to maxPassengers − 1 are checked; the lowest free
                 // seat is taken.
@@ -479,15 +479,15 @@ namespace BodyguardMod.Core
                 {
                     if (Function.Call<bool>(Hash.IS_VEHICLE_SEAT_FREE, playerVehicle, i))
                     {
-                        playerSeat = i;
+                        freeSeat = i;
                         break;
                     }
                 }
 
-                if (playerSeat >= 0)
+                if (freeSeat >= 0)
                 {
                     Function.Call(Hash.TASK_ENTER_VEHICLE,
-                        Bodyguard, playerVehicle, 20000, playerSeat, 2f, 1, 0);
+                        Bodyguard, playerVehicle, 20000, freeSeat, 2f, 1, 0);
                 }
                 else
                 {
