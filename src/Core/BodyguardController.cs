@@ -564,7 +564,7 @@ namespace BodyguardMod.Core
             Function.Call(Hash.TASK_PED_SLIDE_TO_COORD,
                 target, Bodyguard.Position.X, Bodyguard.Position.Y, Bodyguard.Position.Z,
                 Bodyguard.Heading,
-                VehicleFollowInterval);
+                1000);
 
             DragPedActive = true;
         }
