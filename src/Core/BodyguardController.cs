@@ -264,11 +264,8 @@ namespace BodyguardMod.Core
 
             // The Combat menu's index is applied as it stands: 0 Poor, 1 Average, 2 Professional,
             // and for the range 0 Near, 1 Medium, 2 Far.
-            int combatAbility = Data.CombatAbility;
-            Function.Call(Hash.SET_PED_COMBAT_ABILITY, Bodyguard, combatAbility);
-
-            int combatRange = Data.CombatRange;
-            Function.Call(Hash.SET_PED_COMBAT_RANGE, Bodyguard, combatRange);
+            Function.Call(Hash.SET_PED_COMBAT_ABILITY, Bodyguard, Data.CombatAbility);
+            Function.Call(Hash.SET_PED_COMBAT_RANGE, Bodyguard, Data.CombatRange);
             Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, Bodyguard, 2); // advance
 
             if (Data.ShootRate > 0)
@@ -302,7 +299,7 @@ namespace BodyguardMod.Core
             if (!Exists) return;
             // Ragdoll is enabled if any one of the three options is on, and disabled only when all
             // three are off.
-            Bodyguard.CanRagdoll = (Data.BulletRagdoll || Settings.RagdollsOnPlayerBump) ||
+            Bodyguard.CanRagdoll = Data.BulletRagdoll || Settings.RagdollsOnPlayerBump ||
                                    Settings.RagdollsOnPlayerImpact;
         }
 
@@ -648,9 +645,9 @@ namespace BodyguardMod.Core
             Data.RifleWeaponName = RifleWeapon.Name;
             Data.SniperWeaponName = SniperWeapon.Name;
 
-            BodyguardOutfitHandler.ReadOutfit(Bodyguard, out var d, out var t);
-            Data.OutfitDrawables = d;
-            Data.OutfitTextures = t;
+            BodyguardOutfitHandler.ReadOutfit(Bodyguard, out var drawables, out var textures);
+            Data.OutfitDrawables = drawables;
+            Data.OutfitTextures = textures;
         }
     }
 }
