@@ -45,7 +45,7 @@ namespace BodyguardMod
         private bool _recallCountdownActive = false;
         private int _recallCountdownMs = 0;
 
-        private bool _syncAnimActive = false;
+        private bool _syncShowerActive = false;
         private bool _syncSittingActive = false;
         private bool _syncSwimmingActive = false;
         private int _sittingScanTimer = 0;
@@ -75,8 +75,8 @@ namespace BodyguardMod
                 _apartmentManager = new ApartmentManager(_saveRoot.Data.Apartment);
 
                 _menuHandler = new MainMenuHandler(_controller, _settings, _saveRoot, _apartmentManager,
-                    target => StartRecruitFlow(target),
-                    () => StartRecallCountdown());
+                    StartRecruitFlow,
+                    StartRecallCountdown);
 
                 _iFruitHandler = new iFruitContactHandler(_controller, _saveRoot, _apartmentManager);
                 _iFruitHandler.Initialize();
@@ -253,9 +253,9 @@ namespace BodyguardMod
         {
             if (!_controller.Exists) return;
             bool isPlayerShowering = Function.Call<bool>(Hash.IS_PED_USING_SCENARIO, player, "WORLD_HUMAN_SHOWERING");
-            if (isPlayerShowering && !_syncAnimActive)
+            if (isPlayerShowering && !_syncShowerActive)
             {
-                _syncAnimActive = true;
+                _syncShowerActive = true;
                 string dict = "amb@world_human_stand_mobile@male@base";
                 Function.Call(Hash.REQUEST_ANIM_DICT, dict);
                 int t = 0;
@@ -274,9 +274,9 @@ namespace BodyguardMod
                 Function.Call(Hash.SET_PED_COMPONENT_VARIATION, _controller.Bodyguard, 11, 15, 0, 0);
                 Function.Call(Hash.SET_PED_COMPONENT_VARIATION, _controller.Bodyguard, 4, 21, 0, 0);
             }
-            else if (!isPlayerShowering && _syncAnimActive)
+            else if (!isPlayerShowering && _syncShowerActive)
             {
-                _syncAnimActive = false;
+                _syncShowerActive = false;
                 _controller.Bodyguard.Task.ClearAll();
                 BodyguardOutfitHandler.ApplyOutfit(_controller.Bodyguard, _syncOutfitDrawables, _syncOutfitTextures);
                 _controller.SyncToSaveData();
