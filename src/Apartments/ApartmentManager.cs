@@ -336,8 +336,7 @@ namespace BodyguardMod.Apartments
             if (CurrentApartment == null) return;
 
             var routines = GetActiveRoutines();
-            int idx      = _routineIndex % routines.Length;
-            var step     = routines[idx];
+            var step = routines[_routineIndex % routines.Length];
 
             // A step counts as a bath step only if its dictionary name contains "bath"; the bath
             // flag tracks the outfit so swimwear is applied once on entering such a step and the

@@ -62,8 +62,7 @@ namespace BodyguardMod.Phone
 
             // The contact icon follows the saved model. Any hash not listed below, including 0,
             // gets the male icon.
-            bool isFemale = IsFemaleModel(_saveRoot.Data.BodyguardModelHash);
-            _contact.Icon = isFemale ? ContactIcon.Ashley : ContactIcon.Trevor;
+            _contact.Icon = IsFemaleModel(_saveRoot.Data.BodyguardModelHash) ? ContactIcon.Ashley : ContactIcon.Trevor;
             _contact.Answered += OnContactAnswered;
 
             _iFruit.Contacts.Add(_contact);
