@@ -559,10 +559,10 @@ namespace BodyguardMod.UI
             BodyguardSaveData d = _saveRoot.Data;
 
             _statsMenu.Add(new NativeItem("Rank", string.Format("Rank: {0}", d.BodyguardRank)));
-            _statsMenu.Add(new NativeItem("Total Kills", string.Format("{0}", d.TotalKillCount)));
-            _statsMenu.Add(new NativeItem("Combat Kills", string.Format("{0}", d.CombatKillCount)));
-            _statsMenu.Add(new NativeItem("Health", string.Format("{0}", d.Health)));
-            _statsMenu.Add(new NativeItem("Armour", string.Format("{0}", d.Armour)));
+            _statsMenu.Add(new NativeItem("Total Kills", d.TotalKillCount.ToString()));
+            _statsMenu.Add(new NativeItem("Combat Kills", d.CombatKillCount.ToString()));
+            _statsMenu.Add(new NativeItem("Health", d.Health.ToString()));
+            _statsMenu.Add(new NativeItem("Armour", d.Armour.ToString()));
 
             NativeItem backItem = new NativeItem("~ Back ~");
             backItem.Activated += (s, e) =>
