@@ -396,7 +396,7 @@ namespace BodyguardMod.Apartments
             if (_savedDrawables == null || _savedTextures == null) return;
             // Components 0 to 11 are restored, so the saved arrays must hold at least 12 entries
             // each.
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < BodyguardOutfitHandler.ComponentCount; i++)
                 Function.Call(Hash.SET_PED_COMPONENT_VARIATION,
                     bodyguard, i, _savedDrawables[i], _savedTextures[i], 0);
         }
