@@ -113,8 +113,7 @@ namespace BodyguardMod
             // Frame time is in seconds; when it reads zero (first frame or paused) a nominal 16 ms
             // step is used so the countdown still advances. At 60 fps one step is about 16 ms, so
             // 5000 ms takes roughly 300 ticks.
-            int delta = Game.LastFrameTime > 0 ? (int)(Game.LastFrameTime * 1000) : 16;
-            _recallCountdownMs += delta;
+            _recallCountdownMs += Game.LastFrameTime > 0 ? (int)(Game.LastFrameTime * 1000) : 16;
             if (_recallCountdownMs >= RecallDelayMs)
             {
                 _recallCountdownActive = false;
@@ -293,8 +292,7 @@ namespace BodyguardMod
                                  Function.Call<bool>(Hash.IS_PED_USING_SCENARIO, player, "PROP_HUMAN_SEAT_LEDGE");
             if (playerSitting && !_syncSittingActive)
             {
-                int delta = Game.LastFrameTime > 0 ? (int)(Game.LastFrameTime * 1000) : 16;
-                _sittingScanTimer += delta;
+                _sittingScanTimer += Game.LastFrameTime > 0 ? (int)(Game.LastFrameTime * 1000) : 16;
                 // The chair search runs only after the player has sat for at least 2000 ms of
                 // accumulated frame time, so passing through a seat scenario briefly does not move
                 // the bodyguard.
